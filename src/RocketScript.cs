@@ -1,0 +1,56 @@
+using UnityEngine;
+
+public class RocketScript : MonoBehaviour
+{
+    public float defaultVelocity = 0.2f;
+    public int lifetime = 10;
+
+    public float blastRadius = 3f;
+    public float blastForce = 3f;
+    public float damage = 30f;
+
+    private GameManager gm;
+
+    void Awake()
+    {
+        // Destroys the rocket after lifetime seconds even if it never hits anything.
+        Destroy(gameObject, lifetime);
+        gm = GameObject.Find("Game Manager").GetComponent<GameManager>();
+    }
+
+    void Update()
+    {
+        // The move is per frame, not scaled by deltaTime, so speed depends on frame rate.
+        transform.Translate(Vector3.forward * defaultVelocity);
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        // Colliders tagged "NoArrowCollision" are passed through without exploding.
+        if (other.tag != "NoArrowCollision")
+        {
+            Collider[] colliders = Physics.OverlapSphere(transform.position, blastRadius);
+
+            foreach (Collider c in colliders)
+            {
+                Rigidbody explosionRB = c.gameObject.GetComponent<Rigidbody>();
+                if (explosionRB != null)
+                {
+                    explosionRB.AddExplosionForce(blastForce * 200, transform.position, blastRadius);
+                }
+
+                Enemy enemyTakesDmg = c.GetComponent<Enemy>();
+                if (enemyTakesDmg != null)
+                {
+                    float distFromCenter = Vector3.Distance(transform.position, c.transform.position);
+                    // Damage is multiplied by distance / 5, so an enemy 5 units away takes the
+                    // full 30.
+                    enemyTakesDmg.TakeDamage(damage * (distFromCenter / 5f));
+                }
+            }
+            gm.SpawnExplosionParticle(transform.position);
+            AudioManager.instance.playCategoryAtPos(AudioCategory.EXPLOSIONS, transform.position);
+            Destroy(gameObject);
+        }
+    }
+}
