@@ -43,9 +43,9 @@ public class RocketScript : MonoBehaviour
                 if (enemyTakesDmg != null)
                 {
                     float distFromCenter = Vector3.Distance(transform.position, c.transform.position);
-                    // Damage is multiplied by distance / 5, so an enemy 5 units away takes the
+                    // Damage falls off with distance over 5 units, so an enemy at the centre takes the
                     // full 30.
-                    enemyTakesDmg.TakeDamage(damage * (distFromCenter / 5f));
+                    enemyTakesDmg.TakeDamage(damage * (1 - distFromCenter / 5f));
                 }
             }
             gm.SpawnExplosionParticle(transform.position);

@@ -133,9 +133,9 @@ public class TurretScript : MonoBehaviour
                     return;
                 }
 
-                // The direction points from the target to the turret, so the turret's forward
-                // faces away from the target.
-                Vector3 pos = transform.position - target.position;
+                // The direction points from the turret to the target, so the turret's forward
+                // turns toward the target.
+                Vector3 pos = target.position - transform.position;
                 transform.forward = Vector3.Lerp(transform.forward, pos, actualRotSpeed * Time.deltaTime);
 
                 // waitingForShot lets only one firing coroutine run at a time.

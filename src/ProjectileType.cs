@@ -1,0 +1,6 @@
+public enum ProjectileType
+{
+    BULLET,
+    ARROW,
+    ROCKET
+}

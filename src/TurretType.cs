@@ -1,0 +1,6 @@
+public enum TurretType
+{
+    SINGLE_SHOT,
+    SHOT_AND_BURST,
+    BURST
+}
