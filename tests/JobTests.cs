@@ -112,9 +112,9 @@ public class JobTests
     [Fact]
     public void TurretTurnsToTheNearestEnemyAndShootsIt()
     {
-        string seen = Play("wait 200");
-        Assert.Contains("Turret target Enemy 1 BULLET SINGLE_SHOT", seen);
-        Assert.Contains("blast", seen);
+        Assert.Contains("blast", Play("wait 130"));
+        Assert.Equal(Turret.projectileSpeed, Object.FindObjectOfType<BulletScript>().defaultVelocity);
+        Assert.Contains("Turret target Enemy 1 BULLET SINGLE_SHOT", Play("wait 70"));
         Assert.Equal(90f, Health("Enemy 1"));
         Assert.InRange(GameObject.Find("Turret Base").transform.rotation.eulerAngles.y, 30f, 40f);
     }
