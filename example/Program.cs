@@ -190,8 +190,9 @@ public static class Program
         AudioManager audio = Make("Audio Manager", Vector3.zero).AddComponent<AudioManager>();
         audio.explosions = new[] { Clip("explosion") };
         audio.blasts = new[] { Clip("blast") };
-        music = Sound("Music", "music", Make("Music Controller", Vector3.zero)).GetComponent<AudioSource>();
-        music.transform.parent.gameObject.AddComponent<MusicController>().currentTrack = music;
+        GameObject musicController = Make("Music Controller", Vector3.zero);
+        music = Sound("Music", "music", musicController).GetComponent<AudioSource>();
+        musicController.AddComponent<MusicController>().currentTrack = music;
         music.Play();
 
         GameObject holder = Make("UI Holder", Vector3.zero);

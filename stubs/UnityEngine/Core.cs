@@ -313,7 +313,7 @@ namespace UnityEngine
             Time.deltaTime = step * Time.timeScale;
             Time.now += Time.deltaTime;
             double due = Time.now + 1e-6;
-            List<MonoBehaviour> behaviours = GameObject.live.SelectMany(g => g.components).OfType<MonoBehaviour>().Where(b => b.awoken).ToList();
+            List<MonoBehaviour> behaviours = Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.awoken).ToList();
             foreach (MonoBehaviour b in behaviours.Where(b => !b.started))
             {
                 if (b.gameObject.activeInHierarchy)

@@ -59,7 +59,7 @@ namespace UnityEngine
         const float Skin = 1e-4f;
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
 
-        static List<Collider> colliders => GameObject.live.SelectMany(g => g.components).OfType<Collider>().ToList();
+        static Collider[] colliders => Object.FindObjectsOfType<Collider>();
 
         // Boxes that only touch do not overlap.
         static bool Overlap(Vector3 center, Vector3 half, Collider other)
@@ -150,7 +150,7 @@ namespace UnityEngine
 
         internal static void Simulate()
         {
-            foreach (Rigidbody body in GameObject.live.SelectMany(g => g.components).OfType<Rigidbody>().ToList())
+            foreach (Rigidbody body in Object.FindObjectsOfType<Rigidbody>())
             {
                 body.velocity.y -= 9.81f * Time.deltaTime;
                 bool[] stopped = Sweep(body.GetComponent<Collider>(), body.velocity * Time.deltaTime);
@@ -159,11 +159,11 @@ namespace UnityEngine
                     body.velocity[i] = stopped[i] ? 0f : body.velocity[i];
                 }
             }
-            List<Collider> all = colliders;
+            Collider[] all = colliders;
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-            for (int i = 0; i < all.Count; i++)
+            for (int i = 0; i < all.Length; i++)
             {
-                for (int j = i + 1; j < all.Count; j++)
+                for (int j = i + 1; j < all.Length; j++)
                 {
                     Collider a = all[i], b = all[j];
                     if (a != null && b != null && (a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && Overlap(a.center, a.half, b) && now.Add((a, b)) && !touching.Contains((a, b)))
