@@ -20,8 +20,9 @@ public class RocketScript : MonoBehaviour
 
     void Update()
     {
-        // The move is per frame, not scaled by deltaTime, so speed depends on frame rate.
-        transform.Translate(Vector3.forward * defaultVelocity);
+        // defaultVelocity is the move per 1/60 s, scaled by deltaTime, so the speed is the same at
+        // any frame rate and the rocket holds still while paused.
+        transform.Translate(Vector3.forward * defaultVelocity * 60f * Time.deltaTime);
     }
 
     private void OnTriggerEnter(Collider other)

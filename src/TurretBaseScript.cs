@@ -9,8 +9,7 @@ public class TurretBaseScript : MonoBehaviour
 
     void Update()
     {
-        // This copies a single raw quaternion component, not an angle, so the result is not
-        // normalized.
-        transform.rotation = new Quaternion(transform.rotation.x, turretBarrel.rotation.y, transform.rotation.z, transform.rotation.w);
+        // Only the barrel's yaw is copied; the base keeps its own pitch and roll.
+        transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles.x, turretBarrel.rotation.eulerAngles.y, transform.rotation.eulerAngles.z);
     }
 }

@@ -69,9 +69,8 @@ public class TurretScript : MonoBehaviour
 
         if (target == null)
         {
-            // transform.parent is read here, so a turret with no parent fails when its target is
-            // unassigned.
-            Debug.Log("WARNING: The target of " + transform.parent.name + " hasn't been assigned! Targeting main camera.");
+            // A turret with no parent is named by itself.
+            Debug.Log("WARNING: The target of " + (transform.parent != null ? transform.parent.name : name) + " hasn't been assigned! Targeting main camera.");
             target = Camera.main.transform;
         }
 

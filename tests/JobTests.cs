@@ -155,6 +155,19 @@ public class JobTests
     }
 
     [Fact]
+    public void RocketHoldsStillWhilePaused()
+    {
+        Turret.turretIsOn = false;
+        Transform rocket = Object.Instantiate(Turret.rocketPrefab, new Vector3(0f, 5f, 0f), Quaternion.Euler(-90f, 0f, 0f)).transform;
+        Play("Escape");
+        float height = rocket.position.y;
+        Play("wait 30");
+        Assert.Equal(height, rocket.position.y);
+        Play("", "Escape", "wait 30");
+        Assert.InRange(rocket.position.y - height, 5.9f, 6.1f);
+    }
+
+    [Fact]
     public void ProjectilesThatHitNothingAreRemovedAfterTheirLifetime()
     {
         Turret.turretIsOn = false;
