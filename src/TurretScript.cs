@@ -83,18 +83,17 @@ public class TurretScript : MonoBehaviour
 
     void UpdateTarget()
     {
-        // Despite the variable names, these are objects tagged enemyTag, not turrets.
-        GameObject[] turretsInScene = GameObject.FindGameObjectsWithTag(enemyTag);
+        GameObject[] enemiesInScene = GameObject.FindGameObjectsWithTag(enemyTag);
         float shortestDistance = Mathf.Infinity;
         GameObject nearestTarget = null;
 
-        foreach (GameObject turret in turretsInScene)
+        foreach (GameObject enemy in enemiesInScene)
         {
-            float distanceToTurret = Vector3.Distance(transform.position, turret.transform.position);
-            if (distanceToTurret < shortestDistance)
+            float distanceToEnemy = Vector3.Distance(transform.position, enemy.transform.position);
+            if (distanceToEnemy < shortestDistance)
             {
-                shortestDistance = distanceToTurret;
-                nearestTarget = turret;
+                shortestDistance = distanceToEnemy;
+                nearestTarget = enemy;
             }
         }
 
