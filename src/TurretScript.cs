@@ -229,10 +229,8 @@ public class TurretScript : MonoBehaviour
 
         yield return new WaitForSeconds(shootSpeed);
 
-        Quaternion newRot;
-        Vector3 newVec3;
-        newRot = projectileSummonTransform.rotation;
-        newVec3 = newRot.eulerAngles;
+        Quaternion newRot = projectileSummonTransform.rotation;
+        Vector3 newVec3 = newRot.eulerAngles;
         // Adds up to ±2° of random tilt per axis for single shots.
         newVec3.x += Random.Range(-2f, 2f);
         newVec3.y += Random.Range(-2f, 2f);
@@ -261,10 +259,8 @@ public class TurretScript : MonoBehaviour
         {
             yield return new WaitForSeconds(shootSpeed);
 
-            Quaternion newRot;
-            Vector3 newVec3;
-            newRot = projectileSummonTransform.rotation;
-            newVec3 = newRot.eulerAngles;
+            Quaternion newRot = projectileSummonTransform.rotation;
+            Vector3 newVec3 = newRot.eulerAngles;
             newVec3.x += Random.Range(-2f, 2f);
             newVec3.y += Random.Range(-2f, 2f);
             newVec3.z += Random.Range(-2f, 2f);
@@ -286,10 +282,8 @@ public class TurretScript : MonoBehaviour
 
             for (int i = 0; i < 3; i++)
             {
-                Quaternion burstNewRot;
-                Vector3 burstNewVec3;
-                burstNewRot = projectileSummonTransform.rotation;
-                burstNewVec3 = burstNewRot.eulerAngles;
+                Quaternion burstNewRot = projectileSummonTransform.rotation;
+                Vector3 burstNewVec3 = burstNewRot.eulerAngles;
                 burstNewVec3.x += Random.Range(-6f, 6f);
                 burstNewVec3.y += Random.Range(-6f, 6f);
                 burstNewVec3.z += Random.Range(-6f, 6f);
@@ -318,10 +312,8 @@ public class TurretScript : MonoBehaviour
 
         for (int i = 0; i < 3; i++)
         {
-            Quaternion burstNewRot;
-            Vector3 burstNewVec3;
-            burstNewRot = projectileSummonTransform.rotation;
-            burstNewVec3 = burstNewRot.eulerAngles;
+            Quaternion burstNewRot = projectileSummonTransform.rotation;
+            Vector3 burstNewVec3 = burstNewRot.eulerAngles;
             burstNewVec3.x += Random.Range(-6f, 6f);
             burstNewVec3.y += Random.Range(-6f, 6f);
             burstNewVec3.z += Random.Range(-6f, 6f);
