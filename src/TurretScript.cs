@@ -237,12 +237,12 @@ public class TurretScript : MonoBehaviour
         newVec3.z += Random.Range(-2f, 2f);
         newRot = Quaternion.Euler(newVec3);
 
-        GameObject bulletInstance = Instantiate(projectile, projectileSummonTransform.position, newRot);
+        GameObject projectileInstance = Instantiate(projectile, projectileSummonTransform.position, newRot);
         // A speed of 0 or less keeps the projectile's own default. Prefabs without BulletScript,
         // such as rockets, are not changed.
-        if (projectileSpeed > 0 && bulletInstance.GetComponentInChildren<BulletScript>() != null)
+        if (projectileSpeed > 0 && projectileInstance.GetComponentInChildren<BulletScript>() != null)
         {
-            bulletInstance.GetComponentInChildren<BulletScript>().defaultVelocity = projectileSpeed;
+            projectileInstance.GetComponentInChildren<BulletScript>().defaultVelocity = projectileSpeed;
         }
         audioMG.playCategoryAtPos(AudioCategory.BLASTS, transform.position);
 
@@ -266,10 +266,10 @@ public class TurretScript : MonoBehaviour
             newVec3.z += Random.Range(-2f, 2f);
             newRot = Quaternion.Euler(newVec3);
 
-            GameObject bulletInstance = Instantiate(projectile, projectileSummonTransform.position, newRot);
-            if (projectileSpeed > 0 && bulletInstance.GetComponentInChildren<BulletScript>() != null)
+            GameObject projectileInstance = Instantiate(projectile, projectileSummonTransform.position, newRot);
+            if (projectileSpeed > 0 && projectileInstance.GetComponentInChildren<BulletScript>() != null)
             {
-                bulletInstance.GetComponentInChildren<BulletScript>().defaultVelocity = projectileSpeed;
+                projectileInstance.GetComponentInChildren<BulletScript>().defaultVelocity = projectileSpeed;
             }
             audioMG.playCategoryAtPos(AudioCategory.BLASTS, transform.position);
 
@@ -289,10 +289,10 @@ public class TurretScript : MonoBehaviour
                 burstNewVec3.z += Random.Range(-6f, 6f);
                 burstNewRot = Quaternion.Euler(burstNewVec3);
 
-                GameObject bulletInstance = Instantiate(projectile, projectileSummonTransform.position, burstNewRot);
-                if (projectileSpeed > 0 && bulletInstance.GetComponentInChildren<BulletScript>() != null)
+                GameObject projectileInstance = Instantiate(projectile, projectileSummonTransform.position, burstNewRot);
+                if (projectileSpeed > 0 && projectileInstance.GetComponentInChildren<BulletScript>() != null)
                 {
-                    bulletInstance.GetComponentInChildren<BulletScript>().defaultVelocity = projectileSpeed;
+                    projectileInstance.GetComponentInChildren<BulletScript>().defaultVelocity = projectileSpeed;
                 }
                 audioMG.playCategoryAtPos(AudioCategory.BLASTS, transform.position);
 
@@ -319,10 +319,10 @@ public class TurretScript : MonoBehaviour
             burstNewVec3.z += Random.Range(-6f, 6f);
             burstNewRot = Quaternion.Euler(burstNewVec3);
 
-            GameObject bulletInstance = Instantiate(projectile, projectileSummonTransform.position, burstNewRot);
-            if (projectileSpeed > 0 && bulletInstance.GetComponentInChildren<BulletScript>() != null)
+            GameObject projectileInstance = Instantiate(projectile, projectileSummonTransform.position, burstNewRot);
+            if (projectileSpeed > 0 && projectileInstance.GetComponentInChildren<BulletScript>() != null)
             {
-                bulletInstance.GetComponentInChildren<BulletScript>().defaultVelocity = projectileSpeed;
+                projectileInstance.GetComponentInChildren<BulletScript>().defaultVelocity = projectileSpeed;
             }
             audioMG.playCategoryAtPos(AudioCategory.BLASTS, transform.position);
 
