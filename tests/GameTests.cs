@@ -6,14 +6,14 @@ using Xunit;
 using Object = UnityEngine.Object;
 
 /// <summary>
-/// One test a job of ../shared/jobs.md, played through the example's scene from input lines, then
-/// the rules that the jobs rest on. Each test starts a fresh scene.
+/// One test for each thing a player does, played through the example's scene from input lines,
+/// then the rules that those rest on. Each test starts a fresh scene.
 /// </summary>
-public class JobTests
+public class GameTests
 {
     const string Running = "time 1 | paused False | cursor Locked hidden | panel hidden | ui shown | music playing";
 
-    public JobTests() => Program.NewGame();
+    public GameTests() => Program.NewGame();
 
     static string Play(params string[] lines) => lines.Select(Program.Play).ToList().Last();
     static Vector3 Position(string name) => GameObject.Find(name).transform.position;
